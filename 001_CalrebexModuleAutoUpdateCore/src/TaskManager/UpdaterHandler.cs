@@ -10,7 +10,7 @@ using Calrebex.Module.AutoUpdate.Core.EventHandler;
 using Calrebex.Module.AutoUpdate.Core.Log;
 using Calrebex.Module.AutoUpdate.Core.Model;
 using Calrebex.Module.AutoUpdate.Core.Model.Enum;
-using Calrebex.Module.AutoUpdate.Core.Properties;
+using SharpCompress.Archives;
 using static Calrebex.Module.AutoUpdate.Core.Common.FileHelper;
 
 namespace Calrebex.Module.AutoUpdate.Core.TaskManager
@@ -61,6 +61,7 @@ namespace Calrebex.Module.AutoUpdate.Core.TaskManager
             try
             {
                 this.SetDataCallBack(taskControl.CallBack, EUpdateStep.Download, EDataStatus.None, allCount, finishCount, fileDownloadInfo.IdetifyName);
+                Directory.CreateDirectory(fileDownloadInfo.TempSavePath);
                 allCount = Convert.ToInt32(GetFileContentLength(fileDownloadInfo.DownloadUrl));
                 this.SetDataCallBack(taskControl.CallBack, EUpdateStep.Download, EDataStatus.Progressing, allCount, finishCount, fileDownloadInfo.IdetifyName);
                 #region 分片下载
