@@ -11,6 +11,7 @@ using System.Windows;
 using JalveNia.Base;
 using JalveNia.Controls;
 using JalveNia.Scanning;
+using HorizontalAlignment = NPOI.SS.UserModel.HorizontalAlignment;
 
 namespace JalveNia.Model
 {

@@ -13,7 +13,6 @@ using System.Windows;
 using System.Windows.Controls;
 using JalveNia.Base;
 using JalveNia.Model;
-using JalveNia.Service;
 using static JalveNia.Model.ScanModel;
 
 namespace JalveNia.ViewModel
