@@ -8,30 +8,12 @@ namespace JalveNia.Controls
     /// <summary>
     /// 信道图：每个AccessPoint在其信道上画出信号强度，左边2.4GHz(1-14)，右边5GHz(36-165)
     /// </summary>
-    public class ChannelView : UserControl
+    public class ChannelView : ScanChart
     {
-        private const int MinRssi = -100;
-        private const int MaxRssi = -20;
-        private ScanController _sc;
-
-        public ChannelView()
-        {
-            DoubleBuffered = true;
-            BackColor = Color.White;
-        }
-
-        /// <summary>
-        /// 为null时画空图
-        /// </summary>
-        public void SetScanner(ref ScanController scanner)
-        {
-            _sc = scanner;
-        }
-
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            Rectangle area = ChartPainter.DrawRssiAxis(e.Graphics, ClientRectangle, Font, MinRssi, MaxRssi);
+            Rectangle area = DrawRssiAxis(e.Graphics);
             Rectangle band24 = new Rectangle(area.X, area.Y, area.Width * 2 / 5, area.Height);
             Rectangle band5 = new Rectangle(band24.Right, area.Y, area.Width - band24.Width, area.Height);
             e.Graphics.DrawLine(Pens.Gray, band5.X, band5.Top, band5.X, band5.Bottom);
@@ -49,7 +31,7 @@ namespace JalveNia.Controls
                 float first = is24 ? -1 : 32, last = is24 ? 16 : 169;
                 float x = band.X + (data.Channel - first) / (last - first) * band.Width;
                 float halfWidth = 2 / (last - first) * band.Width;
-                float top = ChartPainter.RssiToY(area, data.Rssi, MinRssi, MaxRssi);
+                float top = RssiToY(area, data.Rssi);
                 // A cubic Bezier reaches 3/4 of the way to its control points, so they stand higher to put the peak at top.
                 float control = area.Bottom + (top - area.Bottom) / 0.75f;
                 using (var pen = new Pen(ap.MyColor, 2))

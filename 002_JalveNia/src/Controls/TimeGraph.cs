@@ -9,28 +9,14 @@ namespace JalveNia.Controls
     /// <summary>
     /// 信号随时间变化图，绘制Graph为true的AccessPoint最近5分钟的信号
     /// </summary>
-    public class TimeGraph : UserControl
+    public class TimeGraph : ScanChart
     {
-        private const int MinRssi = -100;
-        private const int MaxRssi = -20;
         private static readonly TimeSpan Span = TimeSpan.FromMinutes(5);
-        private ScanController _sc;
-
-        public TimeGraph()
-        {
-            DoubleBuffered = true;
-            BackColor = Color.White;
-        }
-
-        public void SetScanner(ref ScanController scanner)
-        {
-            _sc = scanner;
-        }
 
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            Rectangle area = ChartPainter.DrawRssiAxis(e.Graphics, ClientRectangle, Font, MinRssi, MaxRssi);
+            Rectangle area = DrawRssiAxis(e.Graphics);
             if (_sc == null)
             {
                 return;
@@ -41,7 +27,7 @@ namespace JalveNia.Controls
                 PointF[] points = ap.History.Where(d => end - d.Timestamp <= Span)
                     .Select(d => new PointF(
                         area.Right - (float)((end - d.Timestamp).TotalMilliseconds / Span.TotalMilliseconds) * area.Width,
-                        ChartPainter.RssiToY(area, d.Rssi, MinRssi, MaxRssi)))
+                        RssiToY(area, d.Rssi)))
                     .ToArray();
                 using (var pen = new Pen(ap.MyColor, 2))
                 {

@@ -103,11 +103,10 @@ namespace JalveNia.Scanning
             IntPtr bssList = IntPtr.Zero;
             try
             {
-                int result = WlanScan(clientHandle, ref interfaceGuid, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
-                if (result == 0)
-                {
-                    result = WlanGetNetworkBssList(clientHandle, ref interfaceGuid, IntPtr.Zero, Dot11BssTypeAny, false, IntPtr.Zero, out bssList);
-                }
+                // WlanScan only requests a scan; the BSS list holds the networks of the last scan
+                // that finished, so it is read even when the request is refused as too frequent.
+                WlanScan(clientHandle, ref interfaceGuid, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+                int result = WlanGetNetworkBssList(clientHandle, ref interfaceGuid, IntPtr.Zero, Dot11BssTypeAny, false, IntPtr.Zero, out bssList);
                 if (result != 0)
                 {
                     InterfaceError?.Invoke(this, EventArgs.Empty);
