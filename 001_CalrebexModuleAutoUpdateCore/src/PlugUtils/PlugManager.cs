@@ -64,11 +64,14 @@ namespace Calrebex.Module.AutoUpdate.Core.PlugUtils
         /// <returns></returns>
         public static string GetVersionByIdentity(string identity)
         {
-            int index = PlugPackages.FindIndex(item => item.Identity == identity);
-            if (index < 0)
-                return "1.0.0";
+            lock (_SyncLock)
+            {
+                int index = PlugPackages.FindIndex(item => item.Identity == identity);
+                if (index < 0)
+                    return "1.0.0";
 
-            return PlugPackages[index].Version;
+                return PlugPackages[index].Version;
+            }
         }
 
         /// <summary>

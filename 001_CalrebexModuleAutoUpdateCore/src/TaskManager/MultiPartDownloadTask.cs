@@ -23,6 +23,8 @@ namespace Calrebex.Module.AutoUpdate.Core.TaskManager
         public MultiPartDownloadTask(MTaskControl TaskControl)
         {
             _TaskControl = TaskControl;
+            //未使用的分派器放入结束任务，使其线程退出
+            _TaskDispatch.AddTask(new FinishTask(new MTaskControl() { IsFinished = true }));
         }
         public void DoWork()
         {

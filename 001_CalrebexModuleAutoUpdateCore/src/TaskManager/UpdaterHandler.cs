@@ -214,7 +214,8 @@ namespace Calrebex.Module.AutoUpdate.Core.TaskManager
                             int osize = -1; //每次读取的数据
 
                             progressStart = 0;
-                            using (Stream output = new FileStream(saveFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+                            //首段从头写起，清空上次遗留的临时文件
+                            using (Stream output = new FileStream(saveFilePath, seekOffset == 0 ? FileMode.Create : FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
                             {
                                 output.Seek(seekOffset, SeekOrigin.Begin);
                                 while ((osize = input.Read(bytes, 0, bytes.Length)) != 0)

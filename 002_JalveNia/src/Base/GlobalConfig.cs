@@ -268,8 +268,12 @@ namespace JalveNia.Base
                     // Every Ping and Function property needs a key in its section, and keys the
                     // class does not know are ignored. Values go through the validating setters,
                     // so an out-of-range or non-numeric value also ends in the catch below.
-                    // Properties are set in reflection order, which matters for the address and
-                    // count cross-check.
+                    // Properties are set in reflection order. The address is checked against the
+                    // count, so the saved count is set first, against the default address.
+                    if (pingSettingValues.ContainsKey("PingIPNum"))
+                    {
+                        PingIPNum = Convert.ToUInt32(pingSettingValues["PingIPNum"]);
+                    }
                     foreach (var propertyInfo in propertyInfos)
                     {
                         if (propertyInfo.Name.StartsWith("Ping"))

@@ -20,7 +20,7 @@ namespace JalveNia.Base
 
         public static void Trace(string info, Exception ex=null)
         {
-            if (log.IsInfoEnabled)
+            if (log.IsTraceEnabled)
             {
                 if (ex == null)
                 {

@@ -294,9 +294,9 @@ namespace JalveNia.Model
             }
             set {
                 // Rejects a count that would push the last octet past 255. For example, with a
-                // start of x.x.x.250, a value of 5 is accepted (255) and 6 throws. The start
-                // address must already have four dot-separated parts, or this line itself throws.
-                if (Convert.ToInt32(this.PingDhcpInitialAddress.Split('.')[3]) + value < 256) {
+                // start of x.x.x.250, a value of 5 is accepted (255) and 6 throws. Any value
+                // throws while the start address is not a valid IP.
+                if (JalveNia.Base.GlobalFunc.IsLegitimateIP(this.PingDhcpInitialAddress) && Convert.ToInt32(this.PingDhcpInitialAddress.Split('.')[3]) + value < 256) {
                     this.pingIPNum = value;
                 }
                 else {
@@ -330,6 +330,8 @@ namespace JalveNia.Model
             JalveNia.Base.GlobalConfig.PingNum = PingNum;
             JalveNia.Base.GlobalConfig.PingDataSize = PingDataSize;
             JalveNia.Base.GlobalConfig.PingTTL = PingTTL;
+            // The new address is checked against the saved count, so that count is cleared first.
+            JalveNia.Base.GlobalConfig.PingIPNum = 0;
             JalveNia.Base.GlobalConfig.PingDhcpInitalAddress = PingDhcpInitialAddress;
             JalveNia.Base.GlobalConfig.PingIPNum = PingIPNum;
             JalveNia.Base.GlobalConfig.PingTimeout = PingTimeout;
@@ -349,9 +351,9 @@ namespace JalveNia.Model
         }
 
         /// <summary>
-        /// Pings PingIPNum consecutive addresses from the start address. It keeps those that reply
-        /// and have a non-zero ARP MAC, and lists them as "ip_mac" after the "select all" entry.
-        /// The return value is always false. Any failure is logged and rethrown wrapped.
+        /// Pings PingIPNum consecutive addresses from the start address, up to .255. It keeps those
+        /// that reply and have a non-zero ARP MAC, and lists them as "ip_mac" after the "select
+        /// all" entry. The return value is always false. Any failure is logged and rethrown wrapped.
         /// </summary>
         public async Task<bool> GetTerminals() {
             bool result = false;
@@ -367,11 +369,12 @@ namespace JalveNia.Model
                 await Task.Run(() => {
                     IPAddress startIPAddress;
                     if (IPAddress.TryParse(PingDhcpInitialAddress, out startIPAddress)) {
-                        for (int i = 0; i < PingIPNum; i++) {
+                        for (int i = 0; i < PingIPNum && startIPAddress.GetAddressBytes()[3] + i < 256; i++) {
                             //获取后续IP
                             var tempIpAddress = startIPAddress.GetAddressBytes();
-                            // Only the last octet is advanced. The PingIPNum range check keeps
-                            // this byte addition from wrapping past 255.
+                            // Only the last octet is advanced. The loop stops at .255, so this
+                            // byte addition never wraps, even when the start address was changed
+                            // after the count.
                             tempIpAddress[3] += (byte)i;
                             var ip = tempIpAddress[0] + "." + tempIpAddress[1] + "." + tempIpAddress[2] + "." + tempIpAddress[3];
 
@@ -388,6 +391,7 @@ namespace JalveNia.Model
 
                                 LogHelper.Info("ping异常", ex);
                             }
+                            ping.Dispose();
 
                             // A ping reply alone is not enough; the ARP lookup filters out hosts
                             // with no resolved MAC.
@@ -492,15 +496,21 @@ namespace JalveNia.Model
 
                             Thread.Sleep((int)PingInterval);
                         }
+                        ping.Dispose();
                     });
                     while (!res.IsCompleted) {
                         Thread.Sleep(100);
                     }
+                    result = true;
                 } catch (OperationCanceledException ex) {
                     LogHelper.Info("", ex);
+                    result = true;
+                } catch (Exception ex) {
+                    // No address, or an address without a result row, fails the run; the source
+                    // is still cleared below.
+                    LogHelper.Error("StartPingTest error", ex);
                 }
 
-                result = true;
                 // Clears the shared source only if it is still this run's, which lets
                 // StopPingTest's wait loop end.
                 if (cancellationTokenSource == tempToken) {
@@ -615,9 +625,9 @@ namespace JalveNia.Model
         public bool SavePingResult(out string errorMsg) {
             bool result = false;
             errorMsg = "";
-            // Requires an optional sign followed by digits. A bare "+" or "-" still passes the
-            // pattern and then fails in Convert.ToInt32.
-            if (string.IsNullOrEmpty(PingDistance) || !Regex.IsMatch(PingDistance, @"^[+-]?\d*$")) {
+            // Requires an optional sign followed by digits that make an int, so a bare "+" or "-"
+            // or a number too large is reported here rather than thrown by Convert.ToInt32.
+            if (string.IsNullOrEmpty(PingDistance) || !Regex.IsMatch(PingDistance, @"^[+-]?\d*$") || !int.TryParse(PingDistance, out _)) {
                 errorMsg = "当前距离异常";
                 return result;
             }

@@ -73,8 +73,9 @@ namespace JalveNia.Model
             {
                 // The last octet of the start address plus the count must stay below 256, so the
                 // range never runs past the octet. For example, .250 with a count of 5 ends at
-                // .255 and is accepted, while a count of 6 throws.
-                if (Convert.ToInt32(PingDhcpInitialAddress.Split('.')[3]) + value < 256)
+                // .255 and is accepted, while a count of 6 throws. So does any count while the
+                // address is not a valid IP.
+                if (Base.GlobalFunc.IsLegitimateIP(PingDhcpInitialAddress) && Convert.ToInt32(PingDhcpInitialAddress.Split('.')[3]) + value < 256)
                 {
                     pingIPNum = value;
                 }
@@ -129,6 +130,9 @@ namespace JalveNia.Model
                 Base.GlobalConfig.PingNum = PingNum;
                 Base.GlobalConfig.PingDataSize = PingDataSize;
                 Base.GlobalConfig.PingTTL = PingTTL;
+                // The new address is checked against the saved count, so that count is cleared
+                // first; the new count is set and checked right after.
+                Base.GlobalConfig.PingIPNum = 0;
                 Base.GlobalConfig.PingDhcpInitalAddress = PingDhcpInitialAddress;
                 Base.GlobalConfig.PingIPNum = PingIPNum;
                 Base.GlobalConfig.PingTimeout = PingTimeout;

@@ -48,8 +48,10 @@ namespace JalveNia.Model
             bool res = true;
 
             var tempToken = new CancellationTokenSource();
-            // A fresh token source is kept in a local variable, so a later start or stop can
-            // replace the field without affecting this loop.
+            // A fresh token source is kept in a local variable, so a later start can replace the
+            // field without this loop clearing it. A loop still running from an earlier start is
+            // cancelled first.
+            cancellationTokenSource?.Cancel();
             cancellationTokenSource = tempToken;
 
             // The views are taken from the main window because that window hosts the controls that
@@ -69,10 +71,10 @@ namespace JalveNia.Model
                     scanner.Initialize(out var error);
                     if (error != null)
                     {
-                        // After a failed initialisation the scanner field is left null, so a later
-                        // stop or clear on this model will act on null.
+                        // After a failed initialisation the scanner is replaced by a fresh one, so a
+                        // later start, stop or clear on this model still has a scanner.
                         scanner.Dispose();
-                        scanner = null;
+                        scanner = new ScanController();
                         res= false;
                         return;
                     }
