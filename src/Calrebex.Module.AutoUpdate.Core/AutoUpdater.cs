@@ -37,14 +37,13 @@ namespace Calrebex.Module.AutoUpdate.Core
         public BaseRsp Login(string userName, string password)
         {
             var rsp = CalrebexCloudHelper.UserLogin(userName, password, "1.0");
-            var baseRsp = new BaseRsp
+            return new BaseRsp
             {
                 Success = rsp.success,
                 ErrorCode = rsp.errorCode,
                 ErrorMsg = rsp.errorMsg,
                 Timestamp = rsp.t
             };
-            return baseRsp;
         }
         /// <summary>
         /// On return the caller's list is replaced by only the entries that have an upgrade, and
@@ -102,7 +101,7 @@ namespace Calrebex.Module.AutoUpdate.Core
 
                 // A null task means the file extension has no updater; the failure was already
                 // reported through the entry's callback.
-                var updateTask = CreateDownlodTask(packageInfo, item.DataCallBack);
+                var updateTask = CreateDownloadTask(packageInfo, item.DataCallBack);
                 if (null != updateTask)
                 {
                     taskDispatch.AddTask(updateTask);
@@ -134,7 +133,7 @@ namespace Calrebex.Module.AutoUpdate.Core
         /// <summary>
         /// Returns null when no updater supports the package's file extension.
         /// </summary>
-        private IDataTask CreateDownlodTask(PlugPackageInfo packageInfo, ProgressDataCallBack dataCallBack)
+        private IDataTask CreateDownloadTask(PlugPackageInfo packageInfo, ProgressDataCallBack dataCallBack)
         {
             var control = new MTaskControl {
                 TaskName = packageInfo.Identity,
@@ -155,8 +154,7 @@ namespace Calrebex.Module.AutoUpdate.Core
         private IDataTask CreateFinishTask()
         {
             var control = new MTaskControl { IsFinished = true, TaskName = "task_finish" };
-            IDataTask task = new FinishTask(control);
-            return task;
+            return new FinishTask(control);
         }
         /// <summary>
         /// Scans this assembly for IUpdater types tagged with a matching FileExtension attribute

@@ -80,7 +80,7 @@ namespace Calrebex.Module.AutoUpdate.Core.TaskManager
                         endPos = (_PacketSize * (i + 1)) - 1;
                         endPos = endPos >= allCount ? allCount - 1 : endPos;
 
-                        IDataTask maskTask = new MultiPartDownloadTask(new MTaskControl() { TaskName = $"DownloadFile_Task{i}", CallBack = new ProgressDataCallBack(delegate(ProgressDataEvent dataEvent) {
+                        IDataTask multiPartTask = new MultiPartDownloadTask(new MTaskControl() { TaskName = $"DownloadFile_Task{i}", CallBack = new ProgressDataCallBack(delegate(ProgressDataEvent dataEvent) {
                             lock (synLock)
                             {
                                 finishCount += dataEvent.FinishCount;
@@ -88,9 +88,9 @@ namespace Calrebex.Module.AutoUpdate.Core.TaskManager
                             }
                         })});
 
-                        maskTask.SetData<MultiPartDownload>(new MultiPartDownload() { Url = fileDownloadInfo.DownloadUrl, SavePath = GetTempFileName(fileDownloadInfo.TempSaveFilePath, i), Start = startPos, End = endPos });
+                        multiPartTask.SetData<MultiPartDownload>(new MultiPartDownload() { Url = fileDownloadInfo.DownloadUrl, SavePath = GetTempFileName(fileDownloadInfo.TempSaveFilePath, i), Start = startPos, End = endPos });
 
-                        taskDispatch.AddTask(maskTask);
+                        taskDispatch.AddTask(multiPartTask);
                     }
 
                     //完成组装临时文件回调
@@ -301,17 +301,17 @@ namespace Calrebex.Module.AutoUpdate.Core.TaskManager
                 };
                 string filePath = fileDownloadInfo.TempSaveFilePath;
 
-                var r = new SharpCompress.Readers.ReaderOptions();
-                r.ArchiveEncoding = new SharpCompress.Common.ArchiveEncoding()
+                var readerOptions = new SharpCompress.Readers.ReaderOptions();
+                readerOptions.ArchiveEncoding = new SharpCompress.Common.ArchiveEncoding()
                 {
                     Default = Encoding.Default,
                 };
 
-                using (var txtByte = SharpCompress.Archives.ArchiveFactory.Open(filePath, r))
+                using (var archive = SharpCompress.Archives.ArchiveFactory.Open(filePath, readerOptions))
                 {
                     this.SetDataCallBack(taskControl.CallBack, EUpdateStep.Decompress, EDataStatus.None, allCount, finishCount, fileDownloadInfo.IdetifyName);
 
-                    var entries = txtByte.Entries.Where(entry => !entry.IsDirectory);
+                    var entries = archive.Entries.Where(entry => !entry.IsDirectory);
                     allCount = entries.Count();
 
                     string unTempZipSavePath = fileDownloadInfo.CreateTempDecomSaveDir ? Path.Combine(fileDownloadInfo.TempSavePath, Path.GetFileNameWithoutExtension(fileDownloadInfo.TempSaveFilePath)) : fileDownloadInfo.TempSavePath;
