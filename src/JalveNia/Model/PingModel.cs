@@ -540,9 +540,9 @@ namespace JalveNia.Model
             // zero duration.
             StartPingTime = new DateTime();
             StopPingTime = new DateTime();
-            TimeSpan Time2 = this.StopPingTime - this.StartPingTime;
-            if (Time2.Days > 0) { PingTime = string.Format("{0}天{1:00}:{2:00}:{3:00}", Time2.Days, Time2.Hours, Time2.Minutes, Time2.Seconds); }
-            else { PingTime = string.Format("{0:00}:{0:00}:{0:00}", Time2.Hours, Time2.Minutes, Time2.Seconds); }
+            TimeSpan timeSpan = this.StopPingTime - this.StartPingTime;
+            if (timeSpan.Days > 0) { PingTime = string.Format("{0}天{1:00}:{2:00}:{3:00}", timeSpan.Days, timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds); }
+            else { PingTime = string.Format("{0:00}:{0:00}:{0:00}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds); }
 
             this.TerminalList = new List<PingTerminalItem>();
             this.CheckedTerminalList = new List<PingTerminalItem>();
@@ -611,13 +611,13 @@ namespace JalveNia.Model
                     }
                     this.PingResultList = terminals;
 
-                    List<PingTerminalItem> terminals2 = new List<PingTerminalItem>();
+                    List<PingTerminalItem> checkedTerminals = new List<PingTerminalItem>();
                     foreach (var terminal in terminalIPsTemp) {
-                        terminals2.Add(new PingTerminalItem(terminal));
+                        checkedTerminals.Add(new PingTerminalItem(terminal));
                     }
                     // Set after PingResultList. The CheckedTerminalList setter rebuilds
                     // PingResultList from this same list, so the same rows result.
-                    this.CheckedTerminalList = terminals2;
+                    this.CheckedTerminalList = checkedTerminals;
                 }
             }
             return isLegal;
@@ -777,11 +777,11 @@ namespace JalveNia.Model
                         }
                         this.PingResultList = terminals;
 
-                        List<PingTerminalItem> terminals2 = new List<PingTerminalItem>();
+                        List<PingTerminalItem> checkedTerminals = new List<PingTerminalItem>();
                         foreach (var terminal in terminalIPsTemp) {
-                            terminals2.Add(new PingTerminalItem(terminal));
+                            checkedTerminals.Add(new PingTerminalItem(terminal));
                         }
-                        this.CheckedTerminalList = terminals2;
+                        this.CheckedTerminalList = checkedTerminals;
                     }
                 } else {
                     if (string.IsNullOrEmpty(errorMsg)) {

@@ -57,10 +57,10 @@ namespace JalveNia.Model
             // The views are taken from the main window because that window hosts the controls that
             // are drawn. The grid is cleared on the calling thread before the background loop
             // starts.
-            View.MainWindow page =                 Application.Current.MainWindow as View.MainWindow;
-            scannerView = page.scanView;
-            timeGraph = page.timeGrap;
-            channelView = page.channelView;
+            View.MainWindow mainWindow = Application.Current.MainWindow as View.MainWindow;
+            scannerView = mainWindow.scanView;
+            timeGraph = mainWindow.timeGrap;
+            channelView = mainWindow.channelView;
             scannerView.scannerGrid.Rows.Clear();
            
 
@@ -171,55 +171,55 @@ namespace JalveNia.Model
                 workbook = new HSSFWorkbook();
             else
                 workbook = new XSSFWorkbook();
-            ICellStyle style1 = workbook.CreateCellStyle();
-            style1.Alignment = HorizontalAlignment.Center;
+            ICellStyle cellStyle = workbook.CreateCellStyle();
+            cellStyle.Alignment = HorizontalAlignment.Center;
                                
-            ISheet sheet1 = workbook.CreateSheet("Data");
-            IRow headerRow = sheet1.CreateRow(0);
+            ISheet sheet = workbook.CreateSheet("Data");
+            IRow headerRow = sheet.CreateRow(0);
             headerRow.HeightInPoints = 12.75f;
             for (int i = 0; i < header.Length; i++)
             {
                 ICell headercol = headerRow.CreateCell(i);
                 headercol.SetCellValue(header[i]);
-                headercol.CellStyle = style1;
+                headercol.CellStyle = cellStyle;
                 // Column width is given in 1/256ths of a character, so 20*256 makes each column 20
                 // characters wide.
-                sheet1.SetColumnWidth(i, 20*256);
+                sheet.SetColumnWidth(i, 20*256);
             }
             // Adds an extra styled cell one column past the last header, leaving a blank column
             // between them.
-            ICell headercol1 = headerRow.CreateCell(header.Length + 1);
-            headercol1.CellStyle = style1;
-            sheet1.SetColumnWidth(header.Length + 1, 20*256);
+            ICell blankHeaderCol = headerRow.CreateCell(header.Length + 1);
+            blankHeaderCol.CellStyle = cellStyle;
+            sheet.SetColumnWidth(header.Length + 1, 20*256);
 
             // Freezes the first row so the header stays visible while the rows are scrolled.
-            sheet1.CreateFreezePane(0, 1);
+            sheet.CreateFreezePane(0, 1);
 
             int index = 1;
             foreach (System.Windows.Forms.DataGridViewRow row in scannerView.scannerGrid.Rows)
             {
-                IRow dataRow = sheet1.CreateRow(index);
+                IRow dataRow = sheet.CreateRow(index);
                 ICell col = dataRow.CreateCell(0);
                 // Every grid cell must hold a value, because ToString is called on each one
                 // without a null check.
                 col.SetCellValue(row.Cells["ssidColumn"].Value.ToString());
-                col.CellStyle = style1;
+                col.CellStyle = cellStyle;
                 col = dataRow.CreateCell(1);
                 col.SetCellValue(row.Cells["macColumn"].Value.ToString());
-                col.CellStyle = style1;
+                col.CellStyle = cellStyle;
                 col = dataRow.CreateCell(2);
                 col.SetCellValue(row.Cells["channelColumn"].Value.ToString());
-                col.CellStyle = style1;
+                col.CellStyle = cellStyle;
                 col = dataRow.CreateCell(3);
                 col.SetCellValue(row.Cells["rssiColumn"].Value.ToString());
-                col.CellStyle = style1;
+                col.CellStyle = cellStyle;
                 col = dataRow.CreateCell(4);
                 col.SetCellValue(row.Cells["securityColumn"].Value.ToString());
-                col.CellStyle = style1;
+                col.CellStyle = cellStyle;
                 if (index == 1)
                 {
                     col = dataRow.CreateCell(header.Length + 1);
-                    col.CellStyle = style1;
+                    col.CellStyle = cellStyle;
                 }
                 index++;
             }

@@ -12,13 +12,13 @@ namespace JalveNia.Model
         /// does not update when it changes.
         /// </summary>
         public string MacAddress { get; set; }        
-        private string sSSIDName;
+        private string ssidName;
         public string SSIDName
         {
-            get { return sSSIDName; }
+            get { return ssidName; }
             set
             {
-                sSSIDName = value;
+                ssidName = value;
                 RaisePropertyChanged(() => SSIDName);
             }
         }

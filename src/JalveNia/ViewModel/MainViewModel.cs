@@ -521,10 +521,10 @@ namespace JalveNia.ViewModel
                                 Application.Current.MainWindow, MessageBoxButton.YesNo);
                             if (saveMessageBoxResult == MessageBoxResult.Yes)
                             {
-                                bool result1 = PingModel.SavePingResult(out string errorMsg1);
-                                if (!result1)
+                                bool isSaved = PingModel.SavePingResult(out string saveErrorMsg);
+                                if (!isSaved)
                                 {
-                                    MessageBoxX.Show(errorMsg1, "");
+                                    MessageBoxX.Show(saveErrorMsg, "");
                                     // If saving fails the new run does not start, so the unsaved
                                     // data is not lost.
                                     return;
@@ -535,8 +535,8 @@ namespace JalveNia.ViewModel
                         {
                             // The IP input is checked before any timing or state change, so a
                             // rejected input leaves the screen untouched.
-                            bool result1 = PingModel.CheckIPStr(out string errorMsg1);
-                            if (result1)
+                            bool isLegal = PingModel.CheckIPStr(out string checkErrorMsg);
+                            if (isLegal)
                             {
                                 PingModel.StartPingTime = DateTime.Now;
                                 // A default DateTime marks the stop time as not yet taken while
@@ -570,7 +570,7 @@ namespace JalveNia.ViewModel
                             }
                             else
                             {
-                                MessageBoxX.Show(errorMsg1, "");
+                                MessageBoxX.Show(checkErrorMsg, "");
                             }
                         }
 
@@ -867,8 +867,8 @@ namespace JalveNia.ViewModel
             }
             else
             {
-                View.FunctionSetting pingSetting = new View.FunctionSetting();
-                pingSetting.ShowDialog();
+                View.FunctionSetting functionSetting = new View.FunctionSetting();
+                functionSetting.ShowDialog();
             }
         }
 
