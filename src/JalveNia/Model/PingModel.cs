@@ -382,7 +382,7 @@ namespace JalveNia.Model
                             Ping ping = new Ping();
                             PingOptions options = new PingOptions((int)PingTTL, false);
                             //创建要发送的数据
-                            byte[] buffer = new byte[(int)PingDataSize];
+                            byte[] buffer = new byte[PingDataSize];
 
                             PingReply reply = null;
                             try {
@@ -455,7 +455,7 @@ namespace JalveNia.Model
                         while (!tempToken.Token.IsCancellationRequested && (sendPackage++ < PingNum | isForeverPing)) {
                             PingReply reply = null;
                             try {
-                                reply = ping.Send(ip, (int)PingTimeout, new byte[(int)PingDataSize], options);
+                                reply = ping.Send(ip, (int)PingTimeout, new byte[PingDataSize], options);
                             } catch (Exception ex) {
 
                                 LogHelper.Info("ping异常", ex);
